@@ -17,7 +17,7 @@ public struct Quaternion
     public static Quaternion identity;
 }
 
-public enum KeyCode { LeftShift, RightShift, Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
+public enum KeyCode { None, LeftShift, RightShift, Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
 
 public static class Input
 {
