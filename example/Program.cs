@@ -42,7 +42,7 @@ public static class Program
             {
                 (code == KeyCode.Escape ? Input.down : Input.held).Add(code);
             }
-            Scenes.Shown().FirstOrDefault(b => char.ToLower(b.name[0]) == key.KeyChar)?.click();
+            Scenes.Shown().FirstOrDefault(b => Letter(b) == key.KeyChar)?.click();
         }
         if (shift)
         {
@@ -66,9 +66,11 @@ public static class Program
             screen += $"Sound: {(played.Count > 0 ? $"{played[^1].clip.name} at volume {played[^1].volume}" : "none")}   Animation: "
                 + (GameObject.Find("Snake").GetComponent<Animator>().triggers.LastOrDefault() ?? "none") + "\n";
         }
-        screen += string.Concat(Scenes.Shown().Select(b => $"[{char.ToLower(b.name[0])}] {b.label?.text ?? b.name}\n"));
+        screen += string.Concat(Scenes.Shown().Select(b => $"[{Letter(b)}] {b.label?.text ?? b.name}\n"));
         Console.Write("\x1b[H" + screen.Replace("\n", "\x1b[K\n") + "\x1b[J");
     }
+
+    static char Letter(Button button) => char.ToLower(button.name[0]);
 
     // The head shows over the body.
     static char Mark(Vector2 cell) => Host.Live().Where(o => o.transform.position == cell).Min(o => o.name) switch

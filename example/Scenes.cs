@@ -60,8 +60,9 @@ public static class Scenes
         gameManager.food.AddComponent<Collider2D>();
         gameManager.food.AddComponent<Food>();
         gameManager.scoreText = Label("scoreText");
-        gameManager.pauseUI = Panel("pauseUI", false, new("Restart", gameManager.Restart), new("Menu", gameManager.Menu));
-        gameManager.gameOverUI = Panel("gameOverUI", false, new("Restart", gameManager.Restart), new("Menu", gameManager.Menu));
+        Button[] endButtons = { new("Restart", gameManager.Restart), new("Menu", gameManager.Menu) };
+        gameManager.pauseUI = Panel("pauseUI", false, endButtons);
+        gameManager.gameOverUI = Panel("gameOverUI", false, endButtons);
 
         var head = new GameObject("Snake");
         head.transform.position = new(.5f, .5f);
