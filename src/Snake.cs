@@ -38,7 +38,7 @@ public class Snake : MonoBehaviour
         maxSpeed = normalSpeed / 2.5f;
 
         // A missing "coll" key reads as 0, so collisions default to off.
-        wallCollision = PlayerPrefs.GetInt("coll") != 0 ? true : false;
+        wallCollision = PlayerPrefs.GetInt("coll") != 0;
 
 
         StartInsert();
