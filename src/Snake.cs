@@ -197,7 +197,7 @@ public class Snake : MonoBehaviour
 
     private void Move()
     {
-        Vector2 v = transform.position;
+        Vector2 oldPosition = transform.position;
 
         // Locks in the direction for this step; GetInput compares against dirApply so a reversal
         // within one step is refused.
@@ -209,7 +209,7 @@ public class Snake : MonoBehaviour
         {
 
             // Growing leaves the tail in place and fills the head's old cell with a new segment.
-            GameObject bodyPart = Instantiate(snakeBody, v, Quaternion.identity);
+            GameObject bodyPart = Instantiate(snakeBody, oldPosition, Quaternion.identity);
             bodyParts.Insert(0, bodyPart);
 
             ateFood = false;
@@ -217,7 +217,7 @@ public class Snake : MonoBehaviour
         {
             // Otherwise the tail jumps to the head's old cell and moves to the front, so the list
             // stays ordered head to tail.
-            bodyParts.Last().transform.position = v;
+            bodyParts.Last().transform.position = oldPosition;
 
             bodyParts.Insert(0, bodyParts.Last());
 
