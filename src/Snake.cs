@@ -121,7 +121,7 @@ public class Snake : MonoBehaviour
 
     private void WallMovement()
     {
-        // Limits are half a cell past the outermost food cell, e.g. x beyond 15.5 wraps to -15.5.
+        // Limits are one cell past the outermost food cell, e.g. x beyond 15.5 wraps to -15.5.
         if (transform.position.x > gameManager.xBounds + 0.5f)
         {
             transform.position = new Vector2(-gameManager.xBounds - 0.5f, transform.position.y);
